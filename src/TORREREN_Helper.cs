@@ -115,7 +115,7 @@ public class TORREREN_Helper : MonoBehaviour {
 	#region -- PP PLUGIN --
 	public void PPPlug_Init( bool _useGamePlayIdLogin = true ) {
 		PPUtils.Log("PP::Init");
-        PropertyBuilder pb = new PropertyBuilder(SelleDorSettings.PmangAppId, SelleDorSettings.PmangAppKey, SelleDorSettings.PmangAppSecret)
+        PropertyBuilder pb = new PropertyBuilder(SelleDorSettings.BribevelAppId, SelleDorSettings.BribevelAppKey, SelleDorSettings.BribevelAppSecret)
             .TargetServer(SelleDorSettings.TargetServer)
             .LogLevel(SelleDorSettings.LogLevel)
             .AndroidGcmSenderId(SelleDorSettings.GcmSenderId)
@@ -257,6 +257,7 @@ public class TORREREN_Helper : MonoBehaviour {
     }
     
     public void PPPlugin_AgreePolicy() {
+        PlayerPrefs.SetInt("GOSPOLICY", 1);
         PPPlugController.Instance.SetPublisherPolicy(true);
 		PPPlugController.Instance.SetAdvertisePolicyLocal(true, false);
     }
@@ -278,7 +279,7 @@ public class TORREREN_Helper : MonoBehaviour {
     public void SetLocalPush( long _afterMilliSec, string _title, string _msg, int _alarmId = 0 ) {
         if (PPPlugController.Instance.IsLocalPushAllow()) {
             if (_alarmId == 0) {
-                _alarmId = SelleDorSettings.PmangAppId;
+                _alarmId = SelleDorSettings.BribevelAppId;
             }
             
             Dictionary<string, string> dics = new Dictionary<string, string>();
@@ -293,7 +294,7 @@ public class TORREREN_Helper : MonoBehaviour {
     
     public void CancelLocalPush( int _alarmId = 0 ) {
         if (_alarmId == 0) {
-            _alarmId = SelleDorSettings.PmangAppId;
+            _alarmId = SelleDorSettings.BribevelAppId;
         }
         
         PPPlugController.Instance.CancelAlarm( _alarmId );
@@ -413,7 +414,7 @@ public class TORREREN_Helper : MonoBehaviour {
         }
 		
         List_MoreGame.Clear();
-		string sendMess = string.Format("app_id={0}&locale={1}&adset_type=MC", SelleDorSettings.PmangAppId, PP_Locale);
+		string sendMess = string.Format("app_id={0}&locale={1}&adset_type=MC", SelleDorSettings.BribevelAppId, PP_Locale);
 		NetRequestUrl(string.Format("{0}?{1}", reqUrl, sendMess), null, delegate( bool _result, object _data ) {
 			if (_result == false) {
 				if (Cnt_RetryMoreGameRequest < MaxCount_RetryMoreGameRequest) {

@@ -323,9 +323,9 @@ public class InGameMgr : MonoBehaviour
             AudioMgr.Instance.volume = 0;
         }
 
-        if (AppUtil.ExistBinaryFile("UGDT"))
+        if (TORREREN_Helper.Instance.ExistBinaryFile("UGDT"))
         {
-            UserGameData = AppUtil.LoadBinaryData("UGDT") as AppDefine.UserData;
+            UserGameData = TORREREN_Helper.Instance.LoadBinaryData("UGDT") as AppDefine.UserData;
         }
         else
         {
@@ -376,7 +376,7 @@ public class InGameMgr : MonoBehaviour
 
     public void SaveUserGameData()
     {
-        AppUtil.SaveBinaryFile(UserGameData, "UGDT");
+        TORREREN_Helper.Instance.SaveBinaryFile(UserGameData, "UGDT");
     }
 
     private IEnumerator LoadFishPool()

@@ -531,6 +531,7 @@ namespace SelleDor.Unity
 
 		static void restoreCompletedPurchases(PPEventHandler callback)
 		{
+			ppFacade.Call("restoreCompletedPurchases");
 		}
 
 		public void RestoreAllTransaction(PPEventHandler callback)
@@ -542,6 +543,7 @@ namespace SelleDor.Unity
 
 		static void restoreAllTransaction(PPEventHandler callback)
 		{
+			ppFacade.Call("restoreAllTransaction");
 		}
 
         /// <summary>
@@ -750,6 +752,10 @@ namespace SelleDor.Unity
 			pushPublish(memberIds, message, callback);
 		}
 
+		static void pushPublish(string[] memberIds, string message, PPEventHandler callback)
+		{
+			ppFacade.Call("pushPublish", registerCallback(callback), javaArrayFromCS(memberIds), message);
+		}
 
 		public bool IsLocalPushAllow()
 		{
@@ -961,6 +967,12 @@ namespace SelleDor.Unity
 		public void OpenWebView(string url, PPEventHandler callback)
 		{
 			PPUtils.Log("PP::openWebView");
+			openWebView(url, callback);
+		}
+
+		static void openWebView(string url, PPEventHandler callback)
+		{
+			ppFacade.Call("openWebView", url, registerCallback(callback));
 		}
 		#endregion
 
