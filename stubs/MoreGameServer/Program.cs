@@ -23,24 +23,30 @@ namespace MoreGameServer
         {
             int port = args.Length > 0 ? int.Parse(args[0]) : 8765;
 
-            data = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "moregame.json"))).AsObject();
-            imageNames = new HashSet<string>(data["content_list"].AsArray()
-                .Select(e => Path.GetFileName(new Uri(e["material_link"].ToString()).AbsolutePath)));
-            placeholderPng = Png.EncodeWhite(680, 340);
-
             using CancellationTokenSource stop = new CancellationTokenSource();
             Action<PosixSignalContext> onSignal = ctx => { ctx.Cancel = true; stop.Cancel(); };
             using PosixSignalRegistration sigint = PosixSignalRegistration.Create(PosixSignal.SIGINT, onSignal);
             using PosixSignalRegistration sigterm = PosixSignalRegistration.Create(PosixSignal.SIGTERM, onSignal);
 
-            TcpListener listener = new TcpListener(IPAddress.Loopback, port);
+            await Serve(new TcpListener(IPAddress.Loopback, port), stop.Token);
+            return 0;
+        }
+
+        // Listens before it first awaits (tests start it on port 0 and read the port), and serves until stop.
+        internal static async Task Serve(TcpListener listener, CancellationToken stop)
+        {
+            data = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "moregame.json"))).AsObject();
+            imageNames = new HashSet<string>(data["content_list"].AsArray()
+                .Select(e => Path.GetFileName(new Uri(e["material_link"].ToString()).AbsolutePath)));
+            placeholderPng = Png.EncodeWhite(680, 340);
+
             listener.Start();
-            Console.WriteLine("MoreGameServer listening on 127.0.0.1:" + port);
+            Console.WriteLine("MoreGameServer listening on 127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port);
             try
             {
                 while (true)
                 {
-                    TcpClient client = await listener.AcceptTcpClientAsync(stop.Token);
+                    TcpClient client = await listener.AcceptTcpClientAsync(stop);
                     _ = Task.Run(() => Handle(client));
                 }
             }
@@ -51,7 +57,6 @@ namespace MoreGameServer
             {
                 listener.Stop();
             }
-            return 0;
         }
 
         private static async Task Handle(TcpClient client)

@@ -21,7 +21,8 @@ namespace UnityEngine
 
     public class WWW : IDisposable
     {
-        private static readonly HttpClient client = new HttpClient();
+        // Tests replace it with a client whose proxy is a local server.
+        internal static HttpClient client = new HttpClient();
 
         private readonly CancellationTokenSource cancel = new CancellationTokenSource();
         private volatile bool done;
