@@ -458,8 +458,15 @@ namespace SelleDor.Unity.Example
             }
         }
 
+        public bool OpenCustomerCenterWithNation(string nation_cd)
+        {
+            return PPPlugController.Instance.OpenCustomerCenter(nation_cd);
+        }
+
         public void OpenCustomerCenterDelegate()
         {
+            InputPanel.SetActive(true);
+            func_name = OpenCustomerCenterWithNation;
         }        
         #endregion
 
