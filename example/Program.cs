@@ -120,7 +120,10 @@ public static class Host
                 {
                     ParameterInfo[] ps = m.GetParameters();
                     if (m.Name != methodName || ps.Length > 1 || (arg != null && ps.Length == 0)) continue;
-                    object[] args = ps.Length == 0 ? null : new[] { arg == null ? ps[0].DefaultValue : Convert.ChangeType(arg, ps[0].ParameterType, CultureInfo.InvariantCulture) };
+                    // No argument given: the parameter's default, else what an unset listener argument holds ("" or 0 / false).
+                    object none = ps.Length == 0 ? null : ps[0].HasDefaultValue ? ps[0].DefaultValue
+                        : ps[0].ParameterType == typeof(string) ? "" : Activator.CreateInstance(ps[0].ParameterType);
+                    object[] args = ps.Length == 0 ? null : new[] { arg == null ? none : Convert.ChangeType(arg, ps[0].ParameterType, CultureInfo.InvariantCulture) };
                     Engine.Guard(() =>
                     {
                         try { m.Invoke(c, args); }
