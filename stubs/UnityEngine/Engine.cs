@@ -79,7 +79,8 @@ namespace UnityEngine
         // Forgets everything: for a new run in the same process.
         internal static void Reset()
         {
-            foreach (GameObject go in roots.ToArray()) DestroyNow(go);
+            // An OnDestroy may make a new object (a singleton's Instance asked for after its object went): destroy those too.
+            for (int pass = 0; pass < 3 && roots.Count > 0; pass++) foreach (GameObject go in roots.ToArray()) DestroyNow(go);
             roots.Clear(); invokes.Clear(); coroutines.Clear(); posted.Clear(); toDestroy.Clear(); overlaps.Clear(); keysDown.Clear();
             DG.Tweening.TweenManager.running.Clear();
             Time.timeScale = 1; Time.time = 0; frame = 0;
