@@ -1,6 +1,8 @@
 // What every test starts from: a new run of the engine, an empty data folder (a first install), Android, English.
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Http;
 using UnityEngine;
 using Xunit;
 
@@ -8,11 +10,15 @@ using Xunit;
 
 public abstract class HostTest : IDisposable
 {
+    // No test reaches past this machine: the game's requests go to a loopback port where nothing listens, unless a test serves them.
+    static readonly HttpClient offline = new HttpClient(new HttpClientHandler { Proxy = new WebProxy("http://127.0.0.1:9") });
+
     protected readonly string dataPath = Path.Combine(Path.GetTempPath(), "tfr-test-" + Guid.NewGuid().ToString("N"));
 
     protected HostTest()
     {
         Engine.Reset();
+        WWW.client = offline;
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataPath);
         Application.platform = RuntimePlatform.Android;
         Application.systemLanguage = SystemLanguage.English;

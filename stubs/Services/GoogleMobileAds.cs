@@ -42,7 +42,7 @@ namespace GoogleMobileAds.Api
 
     public class RewardBasedVideoAd
     {
-        public static RewardBasedVideoAd Instance { get; } = new RewardBasedVideoAd();
+        public static RewardBasedVideoAd Instance { get; internal set; } = new RewardBasedVideoAd();
 
         public event EventHandler<EventArgs> OnAdLoaded;
 #pragma warning disable CS0067 // loading never fails here
@@ -56,7 +56,7 @@ namespace GoogleMobileAds.Api
         internal string adUnitId;
         internal AdRequest request;
 
-        RewardBasedVideoAd() { }
+        internal RewardBasedVideoAd() { }
 
         public void LoadAd(AdRequest request, string adUnitId)
         {

@@ -83,6 +83,7 @@ namespace UnityEngine
             for (int pass = 0; pass < 3 && roots.Count > 0; pass++) foreach (GameObject go in roots.ToArray()) DestroyNow(go);
             roots.Clear(); invokes.Clear(); coroutines.Clear(); posted.Clear(); toDestroy.Clear(); overlaps.Clear(); keysDown.Clear();
             DG.Tweening.TweenManager.running.Clear();
+            GoogleMobileAds.Api.RewardBasedVideoAd.Instance = new GoogleMobileAds.Api.RewardBasedVideoAd();
             Time.timeScale = 1; Time.time = 0; frame = 0;
             mouseDown = mouseUp = nextMouseDown = nextMouseUp = false;
             levelToLoad = null; quitRequested = false;
@@ -303,6 +304,11 @@ namespace UnityEngine
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
+            if (owner.destroyed || !owner.gameObject.activeInHierarchy)
+            {
+                Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
+                return null;
+            }
             Coroutine co = new Coroutine { owner = owner, routine = routine, frameStarted = frame };
             coroutines.Add(co);
             Advance(co);
