@@ -38,7 +38,6 @@ namespace UnityEngine
         public static bool Button(Rect position, string text) { return Button(position, text, GUIStyle.none); }
 
         public static void Label(Rect position, string text, GUIStyle style) { drawing.Add(text); }
-        public static void Label(Rect position, string text) { drawing.Add(text); }
 
         public static Rect Window(int id, Rect clientRect, WindowFunction func, string text)
         {

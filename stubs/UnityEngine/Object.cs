@@ -55,7 +55,6 @@ namespace UnityEngine
         internal bool isAsset;
         Transform trans;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, new Type[0]) { }
         public GameObject(string name, params Type[] components)
         {
@@ -154,7 +153,6 @@ namespace UnityEngine
         public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
         public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.owner == this); }
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
-        public void StopAllCoroutines() { Engine.coroutines.RemoveAll(c => c.owner == this); }
         public static void print(object message) { Debug.Log(message); }
     }
 

@@ -13,7 +13,7 @@ namespace UnityEngine
         public static float time { get; internal set; }
     }
 
-    public enum KeyCode { None, Backspace, Return, Escape, Space }
+    public enum KeyCode { None, Escape }
 
     public static class Input
     {
@@ -23,7 +23,7 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) { return Engine.keysDown.Contains(key); }
     }
 
-    public enum SleepTimeout { NeverSleep = -1, SystemSetting = -2 }
+    public enum SleepTimeout { NeverSleep = -1 }
 
     public static class Screen
     {
@@ -33,8 +33,8 @@ namespace UnityEngine
         public static int sleepTimeout { get; set; }
     }
 
-    public enum RuntimePlatform { WindowsEditor, Android, IPhonePlayer, WindowsPlayer }
-    public enum SystemLanguage { English, Korean, Japanese }
+    public enum RuntimePlatform { Android, IPhonePlayer }
+    public enum SystemLanguage { English, Korean }
 
     public static class Application
     {
