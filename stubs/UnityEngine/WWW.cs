@@ -28,6 +28,8 @@ namespace UnityEngine
         private volatile bool done;
         private string errorText;
         private byte[] bytes = Array.Empty<byte>();
+        private ImageResult image;
+        private Color[] colors;
 
         public WWW(string url) : this(url, null) { }
 
@@ -75,15 +77,19 @@ namespace UnityEngine
         {
             get
             {
-                ImageResult image = ImageResult.FromMemory(bytes, ColorComponents.RedGreenBlueAlpha);
-                Color[] colors = new Color[image.Width * image.Height];
-                for (int y = 0; y < image.Height; y++)
+                // decoded once; each read gets a new texture, as in Unity
+                if (image == null)
                 {
-                    int src = (image.Height - 1 - y) * image.Width * 4;
-                    for (int x = 0; x < image.Width; x++)
+                    image = ImageResult.FromMemory(bytes, ColorComponents.RedGreenBlueAlpha);
+                    colors = new Color[image.Width * image.Height];
+                    for (int y = 0; y < image.Height; y++)
                     {
-                        int p = src + x * 4;
-                        colors[y * image.Width + x] = new Color(image.Data[p] / 255f, image.Data[p + 1] / 255f, image.Data[p + 2] / 255f, image.Data[p + 3] / 255f);
+                        int src = (image.Height - 1 - y) * image.Width * 4;
+                        for (int x = 0; x < image.Width; x++)
+                        {
+                            int p = src + x * 4;
+                            colors[y * image.Width + x] = new Color(image.Data[p] / 255f, image.Data[p + 1] / 255f, image.Data[p + 2] / 255f, image.Data[p + 3] / 255f);
+                        }
                     }
                 }
                 Texture2D tex = new Texture2D(image.Width, image.Height, TextureFormat.RGBA32, false);
