@@ -46,16 +46,18 @@ namespace UnityEngine
             foreach (Action a in now) Guard(a);
             if (onFrame != null) Guard(onFrame);
 
-            foreach (MonoBehaviour b in Behaviours())
+            // Scripts made during this frame start on the next one, so one list serves the whole frame.
+            List<MonoBehaviour> scripts = Behaviours();
+            foreach (MonoBehaviour b in scripts)
                 if (!b.started && b.enabled && b.gameObject.activeInHierarchy) { b.started = true; CallMessage(b, "Start", null); }
             Triggers();
-            foreach (MonoBehaviour b in Behaviours()) if (Running(b)) CallMessage(b, "Update", null);
+            foreach (MonoBehaviour b in scripts) if (Running(b)) CallMessage(b, "Update", null);
             RunInvokes();
             RunCoroutines();
             DG.Tweening.TweenManager.Update(Time.deltaTime);
-            foreach (MonoBehaviour b in Behaviours()) if (Running(b)) CallMessage(b, "LateUpdate", null);
+            foreach (MonoBehaviour b in scripts) if (Running(b)) CallMessage(b, "LateUpdate", null);
             GUI.BeginFrame();
-            foreach (MonoBehaviour b in Behaviours()) if (Running(b)) CallMessage(b, "OnGUI", null);
+            foreach (MonoBehaviour b in scripts) if (Running(b)) CallMessage(b, "OnGUI", null);
             GUI.EndFrame();
             DestroyPending();
             keysDown.Clear();
