@@ -84,18 +84,14 @@ public class GameRulesTests : GameTest
     {
         Launch();
         Data.Meter_Best.Number = 100f;
-        StartRun();
-        Mgr.meter_swim.Number = 45f;
-        EndRun();
+        RunTo(45f);
         Assert.True(Shown("pan_continue"));
         Assert.False(Shown("pan_gameOver"));
         Frames(210);
         Assert.False(Shown("pan_continue"));
         Assert.True(Shown("pan_gameOver"));
 
-        StartRun();
-        Mgr.meter_swim.Number = 45f;
-        EndRun();
+        RunTo(45f);
         Click("btn_continue");
         Frames(100);
         EndRun();
@@ -103,9 +99,7 @@ public class GameRulesTests : GameTest
         Assert.False(Shown("pan_continue"));
 
         Data.Meter_Best.Number = 30f;
-        StartRun();
-        Mgr.meter_swim.Number = 45f;
-        EndRun();
+        RunTo(45f);
         Assert.True(Shown("pan_gameOver"));
     }
 

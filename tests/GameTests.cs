@@ -50,6 +50,14 @@ public abstract class GameTest : HostTest
         return log + Frames(40);
     }
 
+    // A run whose meter stands at that many meters, played to its end.
+    protected static string RunTo(float meters)
+    {
+        StartRun();
+        Mgr.meter_swim.Number = meters;
+        return EndRun();
+    }
+
     // Runs frames until the run is over and its buttons or the continue offer show.
     protected static string EndRun()
     {
@@ -270,9 +278,7 @@ public class GameTests : GameTest
 
         Click("btn_title");
         Data.Meter_Best.Number = 100f;
-        StartRun();
-        Mgr.meter_swim.Number = 45f;
-        EndRun();
+        RunTo(45f);
         Assert.True(Shown("pan_continue"));
         Click("btn_continue");
         Frames(100);
@@ -369,9 +375,7 @@ public class GameTests : GameTest
 
         Click("btn_closeAdsCoin");
         Data.Meter_Best.Number = 100f;
-        StartRun();
-        Mgr.meter_swim.Number = 45f;
-        EndRun();
+        RunTo(45f);
         Scenes.Set(Mgr, "isContinue", true);
         Obj("pan_continue").SetActive(false);
         Obj("dev_videoAds").SetActive(true);
