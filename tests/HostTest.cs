@@ -39,10 +39,16 @@ public abstract class HostTest : IDisposable
 
     protected static string Logged(Action action)
     {
+        return Logged(log => action());
+    }
+
+    // The action may read what has been logged so far.
+    protected static string Logged(Action<StringWriter> action)
+    {
         TextWriter old = Console.Out;
         StringWriter log = new StringWriter();
         Console.SetOut(log);
-        try { action(); }
+        try { action(log); }
         finally { Console.SetOut(old); }
         return log.ToString();
     }

@@ -1,7 +1,10 @@
 using System;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Net.Security;
 using System.Net.Sockets;
+using System.Security.Cryptography.X509Certificates;
 using System.Text.RegularExpressions;
 using System.Threading;
 using UnityEngine;
@@ -14,15 +17,23 @@ public class MoreGameTests : HostTest, IDisposable
     static readonly HttpClient direct = WWW.client;
     readonly CancellationTokenSource stop = new CancellationTokenSource();
 
-    // The proxy: the more-games server of stubs/ when serve, else a closed port (every request fails).
-    void Proxy(bool serve)
+    // The proxy: the more-games server of stubs/ when serve, else a closed port (every request fails). Only a client that trusts
+    // the server's certificate, as SSL_CERT_FILE makes the game do, gets the config server's answer.
+    void Proxy(bool serve, bool trust = false)
     {
         TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
         int port = ((IPEndPoint)listener.LocalEndpoint).Port;
         listener.Stop();
         if (serve) Logged(() => MoreGameServer.Program.Serve(new TcpListener(IPAddress.Loopback, port), stop.Token));
-        WWW.client = new HttpClient(new HttpClientHandler { Proxy = new WebProxy("http://127.0.0.1:" + port) });
+        HttpClientHandler handler = new HttpClientHandler { Proxy = new WebProxy("http://127.0.0.1:" + port) };
+        if (trust) handler.ServerCertificateCustomValidationCallback = (message, certificate, chain, errors) =>
+        {
+            chain.ChainPolicy.TrustMode = X509ChainTrustMode.CustomRootTrust;
+            chain.ChainPolicy.CustomTrustStore.Add(MoreGameServer.Program.root);
+            return !errors.HasFlag(SslPolicyErrors.RemoteCertificateNameMismatch) && chain.Build(certificate);
+        };
+        WWW.client = new HttpClient(handler);
     }
 
     void IDisposable.Dispose()
@@ -32,18 +43,22 @@ public class MoreGameTests : HostTest, IDisposable
         Dispose();
     }
 
-    // Runs frames until the condition holds (requests take real time, frames don't), at most 10,000.
+    // Runs frames until the condition holds on all that was logged meanwhile, at most 10,000.
     static string FramesUntil(Func<string, bool> done)
     {
-        string log = "";
-        for (int i = 0; i < 100 && !done(log); i++) log += Frames(100);
-        return log;
+        return Logged(log => { for (int i = 0; i < 100 && !done(log.ToString()); i++) Host.Frames(100); });
     }
 
-    // The last image is saved and the config request has failed.
+    // The three images are saved.
+    static bool Saved()
+    {
+        return new[] { "MC_1", "MC_2", "MC_3" }.All(key => PlayerPrefs.GetString(key) != "");
+    }
+
+    // The three images are saved and the config request has failed.
     static bool Loaded(string log)
     {
-        return PlayerPrefs.GetString("MC_3") != "" && log.Contains("config.example");
+        return Saved() && log.Contains("NetRequestUrl Err https://config.example/");
     }
 
     static string Get(string image)
@@ -88,6 +103,28 @@ public class MoreGameTests : HostTest, IDisposable
         Assert.False(TORREREN_Helper.Instance.isShowMoreGame);
     }
 
+    // G13 with the config server answering: its turns are taken, the popup after the 2nd play, an interstitial after the 3rd.
+    [Fact]
+    public void ConfigServerTurnsTaken()
+    {
+        Proxy(true, trust: true);
+        Host.Start("game");
+        Assert.Contains("NetUrl Get Json Data", FramesUntil(log => Saved() && log.Contains("\"interad\": 3")));
+        Host.Click("btn_agree");
+        Frames(100);
+
+        Assert.DoesNotContain("View_", Play());
+        Host.Click("btn_title");
+        Frames(100);
+        string second = Play();
+        Assert.Contains("View_MoreGame", second);
+        Assert.DoesNotContain("View_InterAds", second);
+        Host.Click("btn_close");
+        Host.Click("btn_title");
+        Frames(100);
+        Assert.Contains("View_InterAds", Play());
+    }
+
     // The images are cached: a second launch reads them from the save but downloads again the one whose update_date changed.
     [Fact]
     public void SecondLaunchReadsCachedImagesAndDownloadsChangedOne()
@@ -120,7 +157,7 @@ public class MoreGameTests : HostTest, IDisposable
         Assert.DoesNotContain("config.example", log);
         Assert.False(TORREREN_Helper.Instance.isLoadedMoreGame);
 
-        TORREREN_Helper.Instance.NetRequestUrl("http://later.example/", null);
-        Assert.Contains("NetRequestUrl Err http://later.example/", FramesUntil(s => s.Contains("later.example")));
+        Assert.Contains("NetRequestUrl Err http://later.example/",
+            Logged(() => { TORREREN_Helper.Instance.NetRequestUrl("http://later.example/", null); Host.Frames(1); }));
     }
 }

@@ -1,11 +1,14 @@
-// Stands in for the more-games server: a minimal HTTP/1.1 server reached as the HTTP proxy, answering /:more_Web/index from moregame.json and /images/NAME.png with a blank placeholder PNG.
+// Stands in for the more-games server and the ads config server: a minimal HTTP/1.1 server reached as the HTTP and HTTPS proxy, answering /:more_Web/index from moregame.json, /images/NAME.png with a blank placeholder PNG, and, on a CONNECT tunnel with TLS under a self-signed certificate made at start, /ToyFishRun/LIVE/config.json from config.json.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Security;
 using System.Net.Sockets;
-using System.Runtime.InteropServices;
+using System.Security.Authentication;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Text.Json.Nodes;
 using System.Threading;
@@ -18,17 +21,14 @@ namespace MoreGameServer
         private static JsonObject data;
         private static HashSet<string> imageNames;
         private static byte[] placeholderPng;
+        private static byte[] configJson;
+        // The self-signed root the tunnels' certificates are issued under; the game trusts it through SSL_CERT_FILE.
+        internal static X509Certificate2 root;
 
         public static async Task<int> Main(string[] args)
         {
             int port = args.Length > 0 ? int.Parse(args[0]) : 8765;
-
-            using CancellationTokenSource stop = new CancellationTokenSource();
-            Action<PosixSignalContext> onSignal = ctx => { ctx.Cancel = true; stop.Cancel(); };
-            using PosixSignalRegistration sigint = PosixSignalRegistration.Create(PosixSignal.SIGINT, onSignal);
-            using PosixSignalRegistration sigterm = PosixSignalRegistration.Create(PosixSignal.SIGTERM, onSignal);
-
-            await Serve(new TcpListener(IPAddress.Loopback, port), stop.Token);
+            await Serve(new TcpListener(IPAddress.Loopback, port), CancellationToken.None);
             return 0;
         }
 
@@ -38,7 +38,18 @@ namespace MoreGameServer
             data = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "moregame.json"))).AsObject();
             imageNames = new HashSet<string>(data["content_list"].AsArray()
                 .Select(e => Path.GetFileName(new Uri(e["material_link"].ToString()).AbsolutePath)));
-            placeholderPng = Png.EncodeWhite(680, 340);
+            placeholderPng = File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "placeholder.png"));
+            configJson = File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "config.json"));
+
+            using (RSA key = RSA.Create(2048))
+            {
+                CertificateRequest request = new CertificateRequest("CN=MoreGameServer", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+                request.CertificateExtensions.Add(new X509BasicConstraintsExtension(true, false, 0, true));
+                root = request.CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddYears(1));
+            }
+            string pem = Path.Combine(AppContext.BaseDirectory, "MoreGameServer.pem");
+            File.WriteAllText(pem, root.ExportCertificatePem());
+            Console.WriteLine("MoreGameServer certificate: " + pem);
 
             listener.Start();
             Console.WriteLine("MoreGameServer listening on 127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port);
@@ -66,23 +77,59 @@ namespace MoreGameServer
                 using (client)
                 using (NetworkStream stream = client.GetStream())
                 {
-                    StreamReader reader = new StreamReader(stream, Encoding.Latin1);
-                    string requestLine = await reader.ReadLineAsync();
+                    string requestLine = await ReadHead(stream);
                     if (string.IsNullOrEmpty(requestLine))
                         return;
-                    Console.WriteLine(requestLine);
-                    string line;
-                    while (!string.IsNullOrEmpty(line = await reader.ReadLineAsync())) { }
-
-                    (int status, string contentType, byte[] body) = Route(requestLine);
-                    string head = string.Format("HTTP/1.1 {0} {1}\r\nContent-Type: {2}\r\nContent-Length: {3}\r\nConnection: close\r\n\r\n",
-                        status, Reason(status), contentType, body.Length);
-                    await stream.WriteAsync(Encoding.ASCII.GetBytes(head));
-                    await stream.WriteAsync(body);
+                    if (!requestLine.StartsWith("CONNECT "))
+                    {
+                        await Answer(stream, requestLine);
+                        return;
+                    }
+                    // an https request: the tunnel gets TLS with a certificate for the asked host
+                    await stream.WriteAsync(Encoding.ASCII.GetBytes("HTTP/1.1 200 Connection Established\r\n\r\n"));
+                    using (SslStream tls = new SslStream(stream))
+                    {
+                        await tls.AuthenticateAsServerAsync(CertificateFor(requestLine.Split(' ')[1].Split(':')[0]));
+                        await Answer(tls, await ReadHead(tls));
+                    }
                 }
             }
-            catch (IOException)
+            catch (Exception e) when (e is IOException || e is AuthenticationException)
             {
+            }
+        }
+
+        // Reads a request's head, prints its first line and returns it.
+        private static async Task<string> ReadHead(Stream stream)
+        {
+            StreamReader reader = new StreamReader(stream, Encoding.Latin1);
+            string requestLine = await reader.ReadLineAsync();
+            if (!string.IsNullOrEmpty(requestLine))
+                Console.WriteLine(requestLine);
+            string line;
+            while (!string.IsNullOrEmpty(line = await reader.ReadLineAsync())) { }
+            return requestLine;
+        }
+
+        private static async Task Answer(Stream stream, string requestLine)
+        {
+            (int status, string contentType, byte[] body) = Route(requestLine);
+            string head = string.Format("HTTP/1.1 {0} {1}\r\nContent-Type: {2}\r\nContent-Length: {3}\r\nConnection: close\r\n\r\n",
+                status, Reason(status), contentType, body.Length);
+            await stream.WriteAsync(Encoding.ASCII.GetBytes(head));
+            await stream.WriteAsync(body);
+        }
+
+        private static X509Certificate2 CertificateFor(string host)
+        {
+            using (RSA key = RSA.Create(2048))
+            {
+                CertificateRequest request = new CertificateRequest("CN=" + host, key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+                SubjectAlternativeNameBuilder names = new SubjectAlternativeNameBuilder();
+                names.AddDnsName(host);
+                request.CertificateExtensions.Add(names.Build());
+                using (X509Certificate2 issued = request.Create(root, DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddDays(30), RandomNumberGenerator.GetBytes(8)))
+                    return issued.CopyWithPrivateKey(key);
             }
         }
 
@@ -117,6 +164,8 @@ namespace MoreGameServer
             }
             if (path.StartsWith("/images/") && imageNames.Contains(path.Substring("/images/".Length)))
                 return (200, "image/png", placeholderPng);
+            if (path == "/ToyFishRun/LIVE/config.json")
+                return (200, "application/json", configJson);
             return Text(404, "not found");
         }
 

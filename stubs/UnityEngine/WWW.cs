@@ -1,4 +1,4 @@
-// Stands in for Unity's WWW / WWWForm: a real HTTP request in the background through HttpClient (which honours HTTP_PROXY); texture decodes the image with StbImageSharp.
+// Stands in for Unity's WWW / WWWForm: a real HTTP request through HttpClient (which honours HTTP_PROXY and HTTPS_PROXY), whose answer is there when the game next checks isDone; texture decodes the image with StbImageSharp.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -25,7 +25,7 @@ namespace UnityEngine
         internal static HttpClient client = new HttpClient();
 
         private readonly CancellationTokenSource cancel = new CancellationTokenSource();
-        private volatile bool done;
+        private readonly Task sending;
         private string errorText;
         private byte[] bytes = Array.Empty<byte>();
         private ImageResult image;
@@ -45,7 +45,7 @@ namespace UnityEngine
                 request = new HttpRequestMessage(HttpMethod.Post, url);
                 request.Content = new FormUrlEncodedContent(form.fields);
             }
-            _ = Task.Run(() => Send(request));
+            sending = Task.Run(() => Send(request));
         }
 
         private async Task Send(HttpRequestMessage request)
@@ -64,10 +64,10 @@ namespace UnityEngine
             {
                 errorText = e.Message;
             }
-            done = true;
         }
 
-        public bool isDone { get { return done; } }
+        // waits for the answer (or the client's own timeout), so no game time passes while the network works
+        public bool isDone { get { sending.Wait(); return true; } }
 
         public string error { get { return errorText; } }
 
