@@ -36,10 +36,7 @@ public class AppDefine
 
     static int NewCryptKey()
     {
-        lock (Rand_CryptKey)
-        {
-            return Rand_CryptKey.Next(1, int.MaxValue);
-        }
+        return Rand_CryptKey.Next(1, int.MaxValue);
     }
 
     [Serializable]

@@ -12,42 +12,33 @@ namespace SelleDor.Unity
 
         public enum LogLevel
         {
-            DEBUG,
-            INFO,
-            WARN,
-            ERROR
+            DEBUG
         }
 
         public enum DeviceCd
         {
-            ANDROID,
-            IPHONE
+            ANDROID
         }
 
         public enum Locale
         {
-            ko_KR,
-            en_US
+            ko_KR
         }
 
         public enum ServiceProvider
         {
-            FB,
-            GUEST
         }
 
         public static class Android
         {
             public enum Market
             {
-                GOOGLE,
-                ONESTORE
+                GOOGLE
             }
 
             public enum ScreenOrientation
             {
-                PORTRAIT,
-                LANDSCAPE
+                PORTRAIT
             }
 
             public enum Permission
@@ -62,14 +53,11 @@ namespace SelleDor.Unity
         {
             public enum SupportedScreenOrientation
             {
-                ALL,
-                PORTRAIT,
-                LANDSCAPE
+                ALL
             }
 
             public enum PurchaseVersion
             {
-                V2,
                 V3
             }
         }
