@@ -9,7 +9,7 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum Ease { Unset, Linear, OutQuad }
+    public enum Ease { Linear, OutQuad }
 
     public abstract class Tween
     {
@@ -21,7 +21,7 @@ namespace DG.Tweening
         internal abstract float Length { get; }
         internal abstract void Goto(float time);
 
-        public void Kill(bool complete = false) { killed = true; TweenManager.running.Remove(this); }
+        public void Kill() { killed = true; TweenManager.running.Remove(this); }
 
         internal void Complete()
         {

@@ -34,11 +34,7 @@ namespace GoogleMobileAds.Api
         public string Message { get; set; }
     }
 
-    public class Reward : EventArgs
-    {
-        public string Type { get; set; }
-        public double Amount { get; set; }
-    }
+    public class Reward : EventArgs { }
 
     public class RewardBasedVideoAd
     {
@@ -79,7 +75,7 @@ namespace GoogleMobileAds.Api
             loaded = false;
             Debug.Log("GoogleMobileAds: rewarded video shown (unit " + adUnitId + ")");
             if (OnAdOpening != null) OnAdOpening(this, EventArgs.Empty);
-            if (OnAdRewarded != null) OnAdRewarded(this, new Reward { Type = "Reward", Amount = 1 });
+            if (OnAdRewarded != null) OnAdRewarded(this, new Reward());
             if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
         }
     }

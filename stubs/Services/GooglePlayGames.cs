@@ -44,7 +44,7 @@ namespace GooglePlayGames
             if (ok)
             {
                 string name = Environment.UserName;
-                Social.localUser = new LocalUser { userName = name, id = PlayerId(name), authenticated = true, image = new Texture2D(96, 96) };
+                Social.localUser = new LocalUser { userName = name, authenticated = true, image = new Texture2D(96, 96) };
                 Debug.Log("GooglePlayGames: signed in as " + name);
             }
             else Debug.Log("GooglePlayGames: sign-in failed (not a mobile platform)");
@@ -99,14 +99,6 @@ namespace GooglePlayGames
         {
             Social.localUser = new LocalUser();
             Debug.Log("GooglePlayGames: signed out");
-        }
-
-        // A player id that stays the same for the same user name (FNV-1a of the name).
-        static string PlayerId(string name)
-        {
-            ulong h = 14695981039346656037UL;
-            foreach (char c in name) { h ^= c; h *= 1099511628211UL; }
-            return "g" + h;
         }
     }
 }

@@ -18,17 +18,9 @@ namespace UnityEngine
         public Sprite sprite;
     }
 
-    public struct AnimatorStateInfo
-    {
-        internal string state;
-        public bool IsName(string name) { return state == name; }
-    }
-
     public class Animator : Behaviour
     {
-        string state = string.Empty;
-        public void Play(string stateName) { state = stateName; }
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { state = state }; }
+        public void Play(string stateName) { }
     }
 
     public class AudioClip : Object
@@ -56,7 +48,7 @@ namespace UnityEngine
         public static bool pause { get; set; }
     }
 
-    public enum TextureFormat { ARGB32 = 5, RGBA32 = 4, RGB24 = 3 }
+    public enum TextureFormat { ARGB32 = 5, RGBA32 = 4 }
 
     public class Texture2D : Object
     {
@@ -94,25 +86,23 @@ namespace UnityEngine
 
         public byte[] GetRawTextureData()
         {
-            int n = format == TextureFormat.RGB24 ? 3 : 4;
-            byte[] data = new byte[pixels.Length * n];
+            byte[] data = new byte[pixels.Length * 4];
             for (int i = 0; i < pixels.Length; i++)
             {
                 byte[] c = { B(pixels[i].r), B(pixels[i].g), B(pixels[i].b), B(pixels[i].a) };
                 if (format == TextureFormat.ARGB32) c = new[] { c[3], c[0], c[1], c[2] };
-                Array.Copy(c, 0, data, i * n, n);
+                Array.Copy(c, 0, data, i * 4, 4);
             }
             return data;
         }
 
         public void LoadRawTextureData(byte[] data)
         {
-            int n = format == TextureFormat.RGB24 ? 3 : 4;
-            for (int i = 0; i < pixels.Length && (i + 1) * n <= data.Length; i++)
+            for (int i = 0; i < pixels.Length && (i + 1) * 4 <= data.Length; i++)
             {
-                int o = i * n;
+                int o = i * 4;
                 if (format == TextureFormat.ARGB32) pixels[i] = new Color(data[o + 1] / 255f, data[o + 2] / 255f, data[o + 3] / 255f, data[o] / 255f);
-                else pixels[i] = new Color(data[o] / 255f, data[o + 1] / 255f, data[o + 2] / 255f, n == 4 ? data[o + 3] / 255f : 1f);
+                else pixels[i] = new Color(data[o] / 255f, data[o + 1] / 255f, data[o + 2] / 255f, data[o + 3] / 255f);
             }
         }
         static byte B(float f) { return (byte)Math.Round(Mathf.Clamp01(f) * 255); }
@@ -130,11 +120,10 @@ namespace UnityEngine
     public class BoxCollider2D : Collider2D
     {
         public Vector2 size = Vector2.one;
-        public Vector2 offset;
 
         internal bool Overlaps(BoxCollider2D other)
         {
-            Vector3 a = transform.position + (Vector3)offset, b = other.transform.position + (Vector3)other.offset;
+            Vector3 a = transform.position, b = other.transform.position;
             Vector3 sa = transform.lossyScale, sb = other.transform.lossyScale;
             float w = (Math.Abs(size.x * sa.x) + Math.Abs(other.size.x * sb.x)) / 2, h = (Math.Abs(size.y * sa.y) + Math.Abs(other.size.y * sb.y)) / 2;
             return Math.Abs(a.x - b.x) < w && Math.Abs(a.y - b.y) < h;
@@ -149,7 +138,6 @@ namespace UnityEngine
     internal class LocalUser : ILocalUser
     {
         public string userName { get; set; }
-        public string id { get; set; }
         public bool authenticated { get; set; }
         public Texture2D image { get; set; }
     }
@@ -160,7 +148,6 @@ namespace UnityEngine.SocialPlatforms
     public interface ILocalUser
     {
         string userName { get; }
-        string id { get; }
         bool authenticated { get; }
         Texture2D image { get; }
     }

@@ -11,7 +11,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
         public void Invoke() { foreach (UnityAction a in listeners.ToArray()) a(); }
     }
 }
@@ -20,7 +19,7 @@ namespace UnityEngine
 {
     public class RectOffset
     {
-        public int left, right, top, bottom;
+        public int left, right;
     }
 
     public class Canvas : Behaviour { }
@@ -108,7 +107,6 @@ namespace UnityEngine.UI
     public class HorizontalLayoutGroup : UIBehaviour
     {
         public RectOffset padding = new RectOffset();
-        public float spacing;
 
         // Children in a row from the left padding; the row's width becomes the content's width.
         void LateUpdate()
@@ -119,10 +117,10 @@ namespace UnityEngine.UI
                 RectTransform child = transform.GetChild(i) as RectTransform;
                 if (child == null || !child.gameObject.activeSelf) continue;
                 child.anchoredPosition = new Vector2(x + child.sizeDelta.x / 2, child.anchoredPosition.y);
-                x += child.sizeDelta.x + spacing;
+                x += child.sizeDelta.x;
             }
             RectTransform rt = transform as RectTransform;
-            if (rt != null) rt.sizeDelta = new Vector2(x - (x > padding.left ? spacing : 0) + padding.right, rt.sizeDelta.y);
+            if (rt != null) rt.sizeDelta = new Vector2(x + padding.right, rt.sizeDelta.y);
         }
     }
 }
