@@ -1,4 +1,4 @@
-// The rules the game's jobs rest on: gacha limits, the after-run buttons, fever, the back key, push, free coins, the coin fish.
+// The rules the game's jobs rest on: gacha limits, the after-run buttons, the back key, push, free coins, the coin fish.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -78,7 +78,7 @@ public class GameRulesTests : GameTest
     }
 
     // Past 40 m and short of the best the continue video is offered, and the after-run buttons come 4 s later;
-    // once continued, the run's next end goes straight to them; a new best is not offered it.
+    // a new best is not offered it.
     [Fact]
     public void ContinueOfferedOnceBelowTheBest()
     {
@@ -91,41 +91,9 @@ public class GameRulesTests : GameTest
         Assert.False(Shown("pan_continue"));
         Assert.True(Shown("pan_gameOver"));
 
-        RunTo(45f);
-        Click("btn_continue");
-        Frames(100);
-        EndRun();
-        Assert.True(Shown("pan_gameOver"));
-        Assert.False(Shown("pan_continue"));
-
         Data.Meter_Best.Number = 30f;
         RunTo(45f);
         Assert.True(Shown("pan_gameOver"));
-    }
-
-    // The first two fever bubbles only fill the gauge; the third starts fever, in which a fish doesn't hit; then it ends.
-    [Fact]
-    public void ThirdBubbleStartsFeverWhichIgnoresHits()
-    {
-        Launch();
-        StartRun();
-        for (int i = 0; i < 3; i++)
-        {
-            Assert.False(Shown("pan_feverUiEffect"));
-            Touch("Fever", "PoolFever", "NodeBonus");
-            Frames(1);
-            Assert.True(Shown("fever_gauge" + i));
-            Obj("Fever").transform.position = new Vector3(200, 0, 0);
-            Frames(1);
-        }
-        Assert.True(Shown("pan_feverUiEffect"));
-        Touch("F020", "PoolFish", "NodeFish");
-        Frames(5);
-        Assert.False(Shown("HitBubble"));
-        Assert.Equal(1f, Time.timeScale);
-        Frames(250);
-        Assert.False(Shown("pan_feverUiEffect") || Shown("fever_gauge0"));
-        Assert.Equal(45f, Mgr.speed_Fish);
     }
 
     // The back key closes, in order: more games, options, the video coins panel (taking the coins), the fish list; then pauses.

@@ -145,7 +145,8 @@ public class GameTests : GameTest
         Assert.Equal(Mgr.meter_swim.Number, Saved().Meter_Total.Number);
     }
 
-    // G3: a coin touched adds one and its labels follow; the third fever bubble starts fever, which streams coins.
+    // G3: a coin touched adds one and its labels follow; the first two fever bubbles only fill the gauge, the third starts
+    // fever, in which a fish doesn't hit and which streams coins; then it ends.
     [Fact]
     public void CoinAddsOneAndFeverStreamsCoins()
     {
@@ -159,15 +160,24 @@ public class GameTests : GameTest
         Assert.Equal("99\n<size=20>MORE COIN</size>", Text("lbl_moreCoin"));
         for (int i = 0; i < 3; i++)
         {
+            Assert.False(Shown("pan_feverUiEffect"));
             Touch("Fever", "PoolFever", "NodeBonus");
             Frames(1);
+            Assert.True(Shown("fever_gauge" + i));
             Obj("Fever").transform.position = new Vector3(200, 0, 0);
             Frames(1);
         }
         Assert.True(Shown("pan_feverUiEffect"));
         Assert.Equal(90f, Mgr.speed_Fish);
-        Frames(150);
+        Touch("F020", "PoolFish", "NodeFish");
+        Frames(5);
+        Assert.False(Shown("HitBubble"));
+        Assert.Equal(1f, Time.timeScale);
+        Frames(145);
         Assert.True(Data.UserCoin.Number >= 3);
+        Frames(105);
+        Assert.False(Shown("pan_feverUiEffect") || Shown("fever_gauge0"));
+        Assert.Equal(45f, Mgr.speed_Fish);
     }
 
     // G4: a fish touched knocks the player's fish up and out of the run; the touched fish shakes and comes back to size.
@@ -259,7 +269,8 @@ public class GameTests : GameTest
         Assert.False(Shown("pan_selectFish"));
     }
 
-    // G8: the video after a run gives 20 coins; the continue video puts the fish back in the run.
+    // G8: the video after a run gives 20 coins; the continue video puts the fish back in the run, whose next end goes straight
+    // to the after-run buttons.
     [Fact]
     public void VideosGiveCoinsAndContinue()
     {
@@ -285,6 +296,9 @@ public class GameTests : GameTest
         Assert.True(Shown("btn_pause"));
         Assert.False(Shown("pan_gameOver"));
         Assert.True(Mgr.meter_swim.Number > 45f);
+        EndRun();
+        Assert.True(Shown("pan_gameOver"));
+        Assert.False(Shown("pan_continue"));
     }
 
     // G9: pause and resume stop and restart the run; leaving the app saves and schedules the push a day later, coming back

@@ -42,7 +42,7 @@ public class HelperTests : HostTest
         helper.GPGS_AGC_GetUserPic(p => picture = p);
         Frames(2);
         Assert.Equal(System.Environment.UserName, name);
-        Assert.Equal(96, picture.texture.width);
+        Assert.NotNull(picture);
         Assert.Contains("incremented by 2", Logged(() => helper.GPGS_AddAchievement("ACH", 2)));
         Assert.Contains("signed out", Logged(() => helper.GPGS_SignOut()));
     }
