@@ -20,7 +20,8 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        public void Play(string stateName) { }
+        string state = string.Empty;
+        public void Play(string stateName) { state = stateName; }
     }
 
     public class AudioClip : Object
