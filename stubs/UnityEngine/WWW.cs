@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Text;
-using System.Threading;
 using System.Threading.Tasks;
 using StbImageSharp;
 
@@ -24,7 +23,6 @@ namespace UnityEngine
         // Tests replace it with a client whose proxy is a local server.
         internal static HttpClient client = new HttpClient();
 
-        private readonly CancellationTokenSource cancel = new CancellationTokenSource();
         private readonly Task sending;
         private string errorText;
         private byte[] bytes = Array.Empty<byte>();
@@ -53,9 +51,9 @@ namespace UnityEngine
             try
             {
                 using (request)
-                using (HttpResponseMessage response = await client.SendAsync(request, cancel.Token))
+                using (HttpResponseMessage response = await client.SendAsync(request))
                 {
-                    bytes = await response.Content.ReadAsByteArrayAsync(cancel.Token);
+                    bytes = await response.Content.ReadAsByteArrayAsync();
                     if (!response.IsSuccessStatusCode)
                         errorText = string.Format("{0} {1}", (int)response.StatusCode, response.ReasonPhrase);
                 }
@@ -99,9 +97,9 @@ namespace UnityEngine
             }
         }
 
+        // the game reads isDone before it disposes, so the request has ended by then
         public void Dispose()
         {
-            cancel.Cancel();
         }
 
         public static string EscapeURL(string s)
