@@ -78,7 +78,7 @@ public class TORREREN_Helper : MonoBehaviour {
             AppsFlyer.setCollectIMEI( false );
 		    AppsFlyer.setCollectAndroidID( false );
             
-            AppsFlyer.setAppID( _aosPakageName );
+            AppsFlyer.setAppID( Application.platform == RuntimePlatform.IPhonePlayer ? _iosAppID : _aosPakageName );
             
             AppsFlyer.init( _devKey );
         }

@@ -96,7 +96,7 @@ public class GameRulesTests : GameTest
         Assert.True(Shown("pan_gameOver"));
     }
 
-    // The back key closes, in order: more games, options, the video coins panel (taking the coins), the fish list; then pauses.
+    // The back key closes, in order: more games, options, the video coins panel (taking the coins, then the title button), the fish list; then pauses.
     [Fact]
     public void BackKeyOrder()
     {
@@ -118,6 +118,7 @@ public class GameRulesTests : GameTest
             Assert.True(panels.Skip(i + 1).All(Shown));
         }
         Assert.Equal(20, Saved().UserCoin.Number);
+        Assert.True(Obj("btn_title").activeSelf);
         Assert.False(Shown("pan_pause"));
         Do("key Escape");
         Assert.True(Shown("pan_pause"));

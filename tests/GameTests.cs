@@ -102,11 +102,13 @@ public class GameTests : GameTest
         Assert.Contains("loginByGamePlayIdGuestCache", log);
         Assert.StartsWith("GUEST:", Helper.PP_GuestID);
         Assert.True(Helper.isLoginGPGS_AGC);
+        Assert.Equal("com.obberex.toyfishrun", AppsFlyer.appID);
 
         saved.Meter_Best.Number = 12.5f;
         saved.UserCoin.Number = 42;
         Helper.SaveBinaryFile(saved, "UGDT");
         Engine.Reset();
+        Application.platform = RuntimePlatform.IPhonePlayer;
         Host.Start("game");
         bool asked = false;
         for (int i = 0; i < 25; i++) { Frames(10); asked |= Shown("pan_privacy"); }
@@ -114,6 +116,7 @@ public class GameTests : GameTest
         Assert.True(Shown("btn_start"));
         Assert.Equal("12.50M", Text("lbl_best"));
         Assert.Equal("42", Text("lbl_coin"));
+        Assert.Equal("YOUR_APPSTORE_APP_ID", AppsFlyer.appID);
     }
 
     // G2: the fish dives in, a tap flips it, left alone it turns up at the bottom line and is caught above the top one;

@@ -289,6 +289,13 @@ public class PluginTests : HostTest
         Assert.Equal(new[] { 0.5f, 0f, 0.5f, 1f }, px.Select(c => c.b));
     }
 
+    // The request parameters carry each value set on the builder, the item title too.
+    [Fact]
+    public void ParamBuilderAddsItemTitle()
+    {
+        Assert.Equal("Gold", new ParamBuilder("token").Score(3).ItemTitle("Gold").Build()["item_title"]);
+    }
+
     // P10: settings are valid only with an app id, key and secret; the base URL follows the target server.
     [Fact]
     public void SettingsValidityAndBaseUrl()

@@ -478,6 +478,7 @@ public class InGameMgr : MonoBehaviour
         {
             AudioMgr.Instance.PlaySFX(snd_btnClick);
             GetAdsFreeCoin();
+            Obj_BtnTitle.SetActive(true);
         }
         else if(Obj_PanSelectFish.activeSelf)
         {

@@ -593,6 +593,10 @@ namespace SelleDor.Unity
             {
                 dictionary.Add("score", score.ToString());
             }
+            if (!string.IsNullOrEmpty(itemTitle))
+            {
+                dictionary.Add("item_title", itemTitle);
+            }
             if (start.HasValue)
             {
                 dictionary.Add("start", start.ToString());
