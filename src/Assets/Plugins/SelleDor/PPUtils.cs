@@ -48,7 +48,7 @@ namespace SelleDor.Unity
 				return String.Empty;
 			}
 			// Variable for making indent spaces
-			string space4 = "   ";
+			string indent = "   ";
 
 			// String type for result
 			string resultJsonStr = String.Empty;
@@ -68,7 +68,7 @@ namespace SelleDor.Unity
 					idx++;
 					for (int j = 0; j < idx; j++)
 					{
-						resultJsonStr += space4;
+						resultJsonStr += indent;
 					}
 				}
 				else if (curJSONStr.Equals("}") || curJSONStr.Equals("]"))
@@ -77,7 +77,7 @@ namespace SelleDor.Unity
 					idx--;
 					for (int j = 0; j < idx; j++)
 					{
-						resultJsonStr += space4;
+						resultJsonStr += indent;
 					}
 					resultJsonStr += curJSONStr;
 				}
@@ -86,7 +86,7 @@ namespace SelleDor.Unity
 					resultJsonStr += curJSONStr + "\n";
 					for (int j = 0; j < idx; j++)
 					{
-						resultJsonStr += space4;
+						resultJsonStr += indent;
 					}
 				}
 				else

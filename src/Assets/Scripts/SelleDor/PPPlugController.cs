@@ -71,37 +71,37 @@ namespace SelleDor.Unity
 			try
 			{
 				var index1 = msg.IndexOf('|');
-				var tempMsg1 = msg.Substring(0, index1);
+				var source = msg.Substring(0, index1);
 				
 				var index2 = msg.IndexOf('|', index1 + 1);
-				var tempMsg2 = msg.Substring(index1 + 1, index2 - index1 - 1);
+				var method = msg.Substring(index1 + 1, index2 - index1 - 1);
 				
 				var index3 = msg.IndexOf('|', index2 + 1);
-				var index1Value = int.Parse(msg.Substring(index2 + 1, index3 - index2 - 1));
+				var partNo = int.Parse(msg.Substring(index2 + 1, index3 - index2 - 1));
 				
 				var index4 = msg.IndexOf('|', index3 + 1);
-				var index2Value = int.Parse(msg.Substring(index3 + 1, index4 - index3 - 1));
+				var partCount = int.Parse(msg.Substring(index3 + 1, index4 - index3 - 1));
 				
 				IDictionary<int, string> splitMsgs = null;
-				if (!splitMsgsMap.TryGetValue(tempMsg1 + tempMsg2, out splitMsgs))
+				if (!splitMsgsMap.TryGetValue(source + method, out splitMsgs))
 				{
 					splitMsgs = new Dictionary<int, string>();
-					splitMsgsMap.Add(tempMsg1 + tempMsg2, splitMsgs);
+					splitMsgsMap.Add(source + method, splitMsgs);
 				}
-				splitMsgs.Add(index1Value - 1, msg.Substring(index4 + 1));
+				splitMsgs.Add(partNo - 1, msg.Substring(index4 + 1));
 
-				if (index2Value != splitMsgs.Count) return;
+				if (partCount != splitMsgs.Count) return;
 				
 				StringBuilder sb = new StringBuilder();
-				for (int i = 0; i < index2Value; i++)
+				for (int i = 0; i < partCount; i++)
 				{
 					string splitMsg;
 					splitMsgs.TryGetValue(i, out splitMsg);
 					sb.Append(splitMsg);
 				}
 				
-				splitMsgsMap.Remove(tempMsg1 + tempMsg2);
-				OnEvent(tempMsg1 + "|" + tempMsg2 + "|" + sb.ToString());
+				splitMsgsMap.Remove(source + method);
+				OnEvent(source + "|" + method + "|" + sb.ToString());
 			}
 			catch (Exception e)
 			{
@@ -436,7 +436,7 @@ namespace SelleDor.Unity
         /// 사용자 임의 데이터를 추가한 Purchase 콜.
         /// </summary>
         /// <param name="storeInAppId">스토어 인앱 상품 ID</param>
-        /// <param name="userPayload">사용자 임의 데이터(Payoad)</param>
+        /// <param name="userPayload">사용자 임의 데이터(Payload)</param>
         /// <param name="callback">옵션 콜백</param>
         /// <returns></returns>
 		public bool Purchase(string storeInAppId, string userPayload, PPEventHandler callback = null)

@@ -374,7 +374,7 @@ namespace SelleDor.Unity
             return this;
         }
 
-        public ParamBuilder ProviderRefershToken(string providerRefreshToken)
+        public ParamBuilder ProviderRefreshToken(string providerRefreshToken)
         {
             this.providerRefreshToken = providerRefreshToken;
             return this;
