@@ -71,14 +71,14 @@ public class TORREREN_Helper : MonoBehaviour {
         }
     }
     
-    public void AppsFlyer_SendInfo( string _devKey, string _iosAppID, string _aosPakageName ) {
+    public void AppsFlyer_SendInfo( string _devKey, string _iosAppID, string _aosPackageName ) {
         if (Application.isMobilePlatform) {
             AppsFlyer.setAppsFlyerKey( _devKey );
             
             AppsFlyer.setCollectIMEI( false );
 		    AppsFlyer.setCollectAndroidID( false );
             
-            AppsFlyer.setAppID( Application.platform == RuntimePlatform.IPhonePlayer ? _iosAppID : _aosPakageName );
+            AppsFlyer.setAppID( Application.platform == RuntimePlatform.IPhonePlayer ? _iosAppID : _aosPackageName );
             
             AppsFlyer.init( _devKey );
         }
@@ -387,7 +387,7 @@ public class TORREREN_Helper : MonoBehaviour {
 		width_moreGame = _moreGameImage_Width;
 		
 		if (Trans_PopupMoreGame == null) {
-			Trans_PopupMoreGame = (Instantiate(Resources.Load("torreren_helper_moregame") as GameObject) as GameObject).transform;
+			Trans_PopupMoreGame = Instantiate(Resources.Load("torreren_helper_moregame") as GameObject).transform;
 			
 			img_popupMoreGame = Trans_PopupMoreGame.Find( "img_MoreGame" ).GetComponent<Image>();
 			Layout_imgMoreGame = img_popupMoreGame.GetComponent<LayoutElement>();
@@ -467,9 +467,7 @@ public class TORREREN_Helper : MonoBehaviour {
 				}
 				
 				if (netImgHttp.isDone && string.IsNullOrEmpty(netImgHttp.error)) {
-					Sprite nowTex = Sprite.Create( netImgHttp.texture, new Rect( 0, 0, netImgHttp.texture.width, netImgHttp.texture.height ), new Vector2( 0.5f, 0.5f ) );
-					
-					mcTex = nowTex.texture;
+					mcTex = Sprite.Create( netImgHttp.texture, new Rect( 0, 0, netImgHttp.texture.width, netImgHttp.texture.height ), new Vector2( 0.5f, 0.5f ) ).texture;
 					
 					ImageSaveInfo saveInfo = new ImageSaveInfo();
 					saveInfo.saveImg = mcTex.GetRawTextureData();

@@ -23,7 +23,7 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) { return Engine.keysDown.Contains(key); }
     }
 
-    public enum SleepTimeout { NeverSleep = -1 }
+    public sealed class SleepTimeout { public const int NeverSleep = -1; }
 
     public static class Screen
     {

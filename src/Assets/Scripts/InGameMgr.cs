@@ -192,7 +192,7 @@ public class InGameMgr : MonoBehaviour
     // Use this for initialization
     void Start ()
     {
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
         Input.multiTouchEnabled = false;
         Application.targetFrameRate = 50;
 
@@ -589,14 +589,14 @@ public class InGameMgr : MonoBehaviour
             Obj_BtnGacha.SetActive(false);
             string t_id = "F";
             int t_orderNum = UnityEngine.Random.Range(1, 15);
-            int t_appearancenNum = UnityEngine.Random.Range(0, 3);
+            int t_appearanceNum = UnityEngine.Random.Range(0, 3);
 
-            t_id = string.Format("F{0:00}{1}", t_orderNum, t_appearancenNum);
+            t_id = string.Format("F{0:00}{1}", t_orderNum, t_appearanceNum);
             while (UserGameData.List_GotFishId.Contains(t_id) || t_id.Equals("F020"))
             {
                 t_orderNum = UnityEngine.Random.Range(1, 15);
-                t_appearancenNum = UnityEngine.Random.Range(0, 3);
-                t_id = string.Format("F{0:00}{1}", t_orderNum, t_appearancenNum);
+                t_appearanceNum = UnityEngine.Random.Range(0, 3);
+                t_id = string.Format("F{0:00}{1}", t_orderNum, t_appearanceNum);
             }
 
             TORREREN_Helper.Instance.FA_LogEvent("Click_NewFishBtn", "Coin", UserGameData.UserCoin.Number);
@@ -1236,7 +1236,7 @@ public class InGameMgr : MonoBehaviour
         {
             if (!isDeadMoveLockFish)
             {
-                CheckTabMove(t_dTime);
+                CheckTapMove(t_dTime);
             }
             else
             {
@@ -1497,7 +1497,7 @@ public class InGameMgr : MonoBehaviour
         isGameStart = true;
     }
 
-    void CheckTabMove(float _dt)
+    void CheckTapMove(float _dt)
     {
         if((IsTouchOn || isFever) && !isChangeUpDown)
         {
@@ -1811,7 +1811,7 @@ public class InGameMgr : MonoBehaviour
     {
         string t_fishId = "F";
         int t_orderNum = UnityEngine.Random.Range(1, 16);
-        int t_appearancenNum = UnityEngine.Random.Range(0, 3);
+        int t_appearanceNum = UnityEngine.Random.Range(0, 3);
 
         // time to spwan fish that move up and down
         if(Time_MissileFishSpwanTerm <= 0)
@@ -1832,10 +1832,10 @@ public class InGameMgr : MonoBehaviour
 
         if(t_orderNum == 7 || t_orderNum == 11 || t_orderNum == 15)
         {
-            t_appearancenNum = UnityEngine.Random.Range(5, 8);
+            t_appearanceNum = UnityEngine.Random.Range(5, 8);
         }
 
-        t_fishId = string.Format("F{0:00}{1}", t_orderNum, t_appearancenNum);
+        t_fishId = string.Format("F{0:00}{1}", t_orderNum, t_appearanceNum);
 
         Ctr_Fish t_ctrFish = GetCtrFish(t_fishId);
 
@@ -2055,22 +2055,22 @@ public class InGameMgr : MonoBehaviour
                     t_ctr.transform.SetParent(Trans_NodeBonus);
 
                     float t_myHeight = Trans_Fish.position.y;
-                    float t_calcHeigth = t_myHeight;
+                    float t_calcHeight = t_myHeight;
 
                     if ((t_myHeight - 5) < Trans_DeadLineBottom.position.y)
                     {
-                        t_calcHeigth = UnityEngine.Random.Range(Trans_DeadLineBottom.position.y + 7, Trans_DeadLineBottom.position.y + 15f);
+                        t_calcHeight = UnityEngine.Random.Range(Trans_DeadLineBottom.position.y + 7, Trans_DeadLineBottom.position.y + 15f);
                     }
                     else if ((t_myHeight + 10) > Trans_DeadLineTop.position.y)
                     {
-                        t_calcHeigth = UnityEngine.Random.Range(Trans_DeadLineTop.position.y - 22, Trans_DeadLineTop.position.y - 15);
+                        t_calcHeight = UnityEngine.Random.Range(Trans_DeadLineTop.position.y - 22, Trans_DeadLineTop.position.y - 15);
                     }
                     else
                     {
-                        t_calcHeigth = UnityEngine.Random.Range(t_myHeight - 5, t_myHeight + 5);
+                        t_calcHeight = UnityEngine.Random.Range(t_myHeight - 5, t_myHeight + 5);
                     }
 
-                    t_ctr.transform.position = new Vector3(UnityEngine.Random.Range(70f, 80f), t_calcHeigth, t_ctr.transform.position.z);
+                    t_ctr.transform.position = new Vector3(UnityEngine.Random.Range(70f, 80f), t_calcHeight, t_ctr.transform.position.z);
                     t_ctr.SetAnimation_Idle();
                 }
             }
@@ -2079,10 +2079,10 @@ public class InGameMgr : MonoBehaviour
             {
                 if (UnityEngine.Random.Range(0, 100) < 60)
                 {
-                    Transform t_ctr = Ani_FeverBubble.transform;
-                    t_ctr.SetParent(Trans_NodeBonus);
+                    Transform t_trans = Ani_FeverBubble.transform;
+                    t_trans.SetParent(Trans_NodeBonus);
 
-                    t_ctr.position = new Vector3(UnityEngine.Random.Range(110f, 130f), UnityEngine.Random.Range(Trans_DeadLineBottom.position.y + 20f, Trans_DeadLineTop.position.y - 20), t_ctr.transform.position.z);
+                    t_trans.position = new Vector3(UnityEngine.Random.Range(110f, 130f), UnityEngine.Random.Range(Trans_DeadLineBottom.position.y + 20f, Trans_DeadLineTop.position.y - 20), t_trans.position.z);
 
                     Ani_FeverBubble.gameObject.SetActive(true);
                     Ani_FeverBubble.Play("fever_bubble");

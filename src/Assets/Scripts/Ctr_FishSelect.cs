@@ -71,10 +71,9 @@ public class Ctr_FishSelect : MonoBehaviour
         }
 
         scrollWidth = Scroll_Fish.GetComponent<RectTransform>().rect.width;
-        RectOffset rOffSet = ScrollHorizontalLayout.padding;
         int offSet = (int)((scrollWidth - 400f) * 0.5f);
         ScrollHorizontalLayout.padding.right = offSet;
-        rOffSet.left = offSet;
+        ScrollHorizontalLayout.padding.left = offSet;
 
         isStart = true;
         InitView();
