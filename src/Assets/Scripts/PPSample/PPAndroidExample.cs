@@ -22,11 +22,11 @@ namespace SelleDor.Unity.Example {
                 Unity.Constants.Android.Permission.GET_ACCOUNTS
             };
             
-            var onPerms = PPPlugController.Instance.HasPermissions(permissions);
-            if( onPerms.Length > 0 ){
+            var missingPerms = PPPlugController.Instance.HasPermissions(permissions);
+            if( missingPerms.Length > 0 ){
                 // 없는 거 있음
                 PPPlugController.Instance.GrantPermissions(
-                    onPerms, 
+                    missingPerms, 
                     new PPEventHandler(
                         delegate(string msg) {
                             PPUtils.Log("GrantPermissions succ: ", msg);

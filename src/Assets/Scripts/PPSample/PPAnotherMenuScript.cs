@@ -114,7 +114,6 @@ namespace SelleDor.Unity.Example {
 			buttonRect.y += buttonY;
 			if (GUI.Button(buttonRect, "loginByKakao", buttonStyle)) {
 				PPUtils.Log("[OnGUI]::loginByKakao");
-				string kakaoAccessToken = "access token from kakao";
 			}
 
 			
@@ -133,11 +132,11 @@ namespace SelleDor.Unity.Example {
 					Unity.Constants.Android.Permission.GET_ACCOUNTS
 				};
 
-				var onPerms = PPPlugController.Instance.HasPermissions(permissions);
-				if( onPerms.Length > 0 ){
+				var missingPerms = PPPlugController.Instance.HasPermissions(permissions);
+				if( missingPerms.Length > 0 ){
 					// 없는 거 있음
 					PPPlugController.Instance.GrantPermissions(
-						onPerms, 
+						missingPerms, 
 						new PPEventHandler(
 							delegate(string msg) {
 								PPUtils.Log("grant permissions suc: ", msg);
@@ -163,7 +162,6 @@ namespace SelleDor.Unity.Example {
 			buttonRect.y += buttonY;
 			if (GUI.Button(buttonRect, "loginByAccessToken", buttonStyle)) {
 				Debug.Log("[OnGUI]::loginByAccessToken");
-				string accessToken = "my access token";
 			}
 
 			buttonRect.y += buttonY;
@@ -174,10 +172,10 @@ namespace SelleDor.Unity.Example {
 			buttonRect.y += buttonY;
 			if (GUI.Button(buttonRect, "setAdvertisePolicy", buttonStyle)) {
 				Debug.Log("[OnGUI]::setAdvertisePolicy");
-				bool isLandingUseTerm = PPPlugController.Instance.IsAdvertiseTerm();
-				bool isLandingNightTerm = PPPlugController.Instance.IsAdvertiseNightTerm();
-				Debug.Log("[OnGUI]::setAdvertisePolicy adTerm:" + isLandingUseTerm + ", adNightTerm:" + isLandingNightTerm);
-				PPPlugController.Instance.SetAdvertisePolicy(!isLandingUseTerm, !isLandingNightTerm);
+				bool isAdTerm = PPPlugController.Instance.IsAdvertiseTerm();
+				bool isAdNightTerm = PPPlugController.Instance.IsAdvertiseNightTerm();
+				Debug.Log("[OnGUI]::setAdvertisePolicy adTerm:" + isAdTerm + ", adNightTerm:" + isAdNightTerm);
+				PPPlugController.Instance.SetAdvertisePolicy(!isAdTerm, !isAdNightTerm);
 			}
 		}
 	}

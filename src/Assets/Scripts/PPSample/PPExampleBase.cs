@@ -68,7 +68,7 @@ namespace SelleDor.Unity.Example
 		{
 			float padding = 20;
 			scrollPosition = GUI.BeginScrollView (new Rect (53, 20, windowRect.width, windowRect.height - 60), scrollPosition,
-				new Rect (0, 00, windowRect.width - 20, windowRect.height + 1000));
+				new Rect (0, 0, windowRect.width - 20, windowRect.height + 1000));
 			GUI.Label (new Rect (0, padding, windowRect.width, windowRect.height - 40), message.Replace (",", ",\n"), new GUIStyle ());
 
 
@@ -890,27 +890,27 @@ namespace SelleDor.Unity.Example
         {
             PPUtils.Log("PP::SetAdvertisePolicy");
 
-            bool emailAgree = agree;
-            bool smsAgree = agree;
-            PPPlugController.Instance.SetAdvertisePolicy(emailAgree, smsAgree);
+            bool adTermsAgree = agree;
+            bool adNightAgree = agree;
+            PPPlugController.Instance.SetAdvertisePolicy(adTermsAgree, adNightAgree);
         }
 
         public void SetAdvertisePolicyLocalTrue(bool agree = true)
         {
             PPUtils.Log("PP::SetAdvertisePolicyLocal true");
 
-            bool emailAgree = agree;
-            bool smsAgree = agree;
-            PPPlugController.Instance.SetAdvertisePolicyLocal(emailAgree, smsAgree);
+            bool adTermsAgree = agree;
+            bool adNightAgree = agree;
+            PPPlugController.Instance.SetAdvertisePolicyLocal(adTermsAgree, adNightAgree);
         }
 
         public void SetAdvertisePolicyLocalFalse(bool agree = false)
         {
             PPUtils.Log("PP::SetAdvertisePolicyLocal false");
 
-            bool emailAgree = agree;
-            bool smsAgree = agree;
-            PPPlugController.Instance.SetAdvertisePolicyLocal(emailAgree, smsAgree);
+            bool adTermsAgree = agree;
+            bool adNightAgree = agree;
+            PPPlugController.Instance.SetAdvertisePolicyLocal(adTermsAgree, adNightAgree);
         }
 
         public void IsAdvertiseTerm()

@@ -96,9 +96,9 @@ namespace SelleDor.Unity.Example
         }
 
         void OnGUI() {
-            GUIStyle style = new GUIStyle((GUIStyle)"label");
-            GUIStyle btnStyle = new GUIStyle((GUIStyle)"button");
-            GUIStyle headerStyle = new GUIStyle((GUIStyle)"label");
+            GUIStyle style = new GUIStyle("label");
+            GUIStyle btnStyle = new GUIStyle("button");
+            GUIStyle headerStyle = new GUIStyle("label");
             headerStyle.fontSize = 30;
             headerStyle.fontStyle = FontStyle.Bold;
 
