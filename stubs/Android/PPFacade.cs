@@ -151,8 +151,7 @@ namespace com.selledor.unity3d
 
         public void retryUnfinishedPurchase(string callbackId)
         {
-            Install i = Current;
-            List<Purchase> list = i.unfinished.ToList();
+            List<Purchase> list = Current.unfinished.ToList();
             Log("retryUnfinishedPurchase: " + list.Count + " unfinished");
             Answer("main", "onUnfinishPurchaseCount", Value(list.Count));
             Answer("main", "onRetryUnfinishedPurchaseStart", new JsonObject());

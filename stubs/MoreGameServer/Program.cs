@@ -106,8 +106,7 @@ namespace MoreGameServer
             string requestLine = await reader.ReadLineAsync();
             if (!string.IsNullOrEmpty(requestLine))
                 Console.WriteLine(requestLine);
-            string line;
-            while (!string.IsNullOrEmpty(line = await reader.ReadLineAsync())) { }
+            while (!string.IsNullOrEmpty(await reader.ReadLineAsync())) { }
             return requestLine;
         }
 
