@@ -1,4 +1,4 @@
-// The game's jobs (G1-G11, G14, G15 of JOBS.md) through the host's `game` scene, driven as a person drives it.
+// The game's jobs through the host's `game` scene, driven as a person drives it.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -79,7 +79,7 @@ public abstract class GameTest : HostTest
 
 public class GameTests : GameTest
 {
-    // G1: the first launch makes the save, shows the loading text and the privacy panel, and goes on to the title
+    // The first launch makes the save, shows the loading text and the privacy panel, and goes on to the title
     // with the guest and game-services sign-ins once agreed; a later launch loads the save and skips the panel.
     [Fact]
     public void FirstLaunchAsksConsentLaterLaunchSkipsIt()
@@ -119,7 +119,7 @@ public class GameTests : GameTest
         Assert.Equal("YOUR_APPSTORE_APP_ID", AppsFlyer.appID);
     }
 
-    // G2: the fish dives in, a tap flips it, left alone it turns up at the bottom line and is caught above the top one;
+    // The fish dives in, a tap flips it, left alone it turns up at the bottom line and is caught above the top one;
     // the world scrolls, the meter counts, the best flag shows near the best, and the run is recorded.
     [Fact]
     public void RunFlipsOnTapAndEndsAboveTheTopLine()
@@ -148,7 +148,7 @@ public class GameTests : GameTest
         Assert.Equal(Mgr.meter_swim.Number, Saved().Meter_Total.Number);
     }
 
-    // G3: a coin touched adds one and its labels follow; the first two fever bubbles only fill the gauge, the third starts
+    // A coin touched adds one and its labels follow; the first two fever bubbles only fill the gauge, the third starts
     // fever, in which a fish doesn't hit and which streams coins; then it ends.
     [Fact]
     public void CoinAddsOneAndFeverStreamsCoins()
@@ -183,7 +183,7 @@ public class GameTests : GameTest
         Assert.Equal(45f, Mgr.speed_Fish);
     }
 
-    // G4: a fish touched knocks the player's fish up and out of the run; the touched fish shakes and comes back to size.
+    // A fish touched knocks the player's fish up and out of the run; the touched fish shakes and comes back to size.
     [Fact]
     public void HitKnocksTheFishOut()
     {
@@ -200,7 +200,7 @@ public class GameTests : GameTest
         Assert.Equal(Vector3.one, other.localScale);
     }
 
-    // G5: after a first run the record is the new best, saved and shown, scores go to game services, then the title.
+    // After a first run the record is the new best, saved and shown, scores go to game services, then the title.
     [Fact]
     public void AfterRunBestIsSavedAndSent()
     {
@@ -219,7 +219,7 @@ public class GameTests : GameTest
         Assert.False(Shown("pan_gameOver"));
     }
 
-    // G6: with 100 coins the gacha gives a new fish under its default name; an empty name is refused, a typed one kept.
+    // With 100 coins the gacha gives a new fish under its default name; an empty name is refused, a typed one kept.
     [Fact]
     public void GachaBuysAFishAndKeepsItsName()
     {
@@ -245,7 +245,7 @@ public class GameTests : GameTest
         Assert.Equal("BUBBLES", Saved().DIc_FishName[fish]);
     }
 
-    // G7: the fish list shows the save's locks, scrolls, selects an owned fish and unlocks F020 by a video.
+    // The fish list shows the save's locks, scrolls, selects an owned fish and unlocks F020 by a video.
     [Fact]
     public void FishListSelectsAndUnlocksByVideo()
     {
@@ -272,7 +272,7 @@ public class GameTests : GameTest
         Assert.False(Shown("pan_selectFish"));
     }
 
-    // G8: the video after a run gives 20 coins; the continue video puts the fish back in the run, whose next end goes straight
+    // The video after a run gives 20 coins; the continue video puts the fish back in the run, whose next end goes straight
     // to the after-run buttons.
     [Fact]
     public void VideosGiveCoinsAndContinue()
@@ -304,7 +304,7 @@ public class GameTests : GameTest
         Assert.False(Shown("pan_continue"));
     }
 
-    // G9: pause and resume stop and restart the run; leaving the app saves and schedules the push a day later, coming back
+    // Pause and resume stop and restart the run; leaving the app saves and schedules the push a day later, coming back
     // cancels it and pauses the run; the back key takes the pause away; exit saves, schedules and quits.
     [Fact]
     public void PauseLeaveComeBackAndExit()
@@ -337,7 +337,7 @@ public class GameTests : GameTest
         Assert.True(Engine.quitRequested);
     }
 
-    // G10: options: sound off and on, kept across launches; review page, leaderboard and achievements.
+    // Options: sound off and on, kept across launches; review page, leaderboard and achievements.
     [Fact]
     public void OptionsSoundKeptAcrossLaunches()
     {
@@ -362,7 +362,7 @@ public class GameTests : GameTest
         Assert.Equal(1f, AudioMgr.Instance.volume);
     }
 
-    // G11: a launch a day after the last save gives 99 free coins before the title.
+    // A launch a day after the last save gives 99 free coins before the title.
     [Fact]
     public void DayLaterLaunchGivesFreeCoins()
     {
@@ -377,7 +377,7 @@ public class GameTests : GameTest
         Assert.Equal("99", Text("lbl_coin"));
     }
 
-    // G15: the dev ad panels close as a real ad would: the video one rewards coins, or continues a run.
+    // The dev ad panels close as a real ad would: the video one rewards coins, or continues a run.
     [Fact]
     public void DevAdPanelsCloseAndReward()
     {

@@ -1,4 +1,4 @@
-// G14: TORREREN_Helper's calls the game itself doesn't make, as a game would make them once the helper is up.
+// TORREREN_Helper's calls the game itself doesn't make, as a game would make them once the helper is up.
 using System.Collections.Generic;
 using System.IO;
 using com.selledor.unity3d;

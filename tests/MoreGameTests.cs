@@ -11,7 +11,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// G12 more games and G13 remote ads config; the game's requests go through a proxy on loopback, as the README's start command does.
+// More games and the remote ads config; the game's requests go through a proxy on loopback, as the README's start command does.
 public class MoreGameTests : HostTest, IDisposable
 {
     static readonly HttpClient direct = WWW.client;
@@ -71,7 +71,7 @@ public class MoreGameTests : HostTest, IDisposable
         return Logged(() => { Host.Click("btn_start"); Host.Frames(100); Host.Do("tap"); Host.Frames(600); });
     }
 
-    // G12 and G13 through the game: the list and images load at launch, the config request fails (the proxy refuses it) so the
+    // More games and the ads config through the game: the list and images load at launch, the config request fails (the proxy refuses it) so the
     // defaults stay: an interstitial after the 2nd play, the popup after the 3rd, sized to the image; a click opens the store page.
     [Fact]
     public void MoreGamesLoadAtLaunchAndShowAfterThirdPlay()
@@ -103,7 +103,7 @@ public class MoreGameTests : HostTest, IDisposable
         Assert.False(TORREREN_Helper.Instance.isShowMoreGame);
     }
 
-    // G13 with the config server answering: its turns are taken, the popup after the 2nd play, an interstitial after the 3rd.
+    // The ads config with its server answering: its turns are taken, the popup after the 2nd play, an interstitial after the 3rd.
     [Fact]
     public void ConfigServerTurnsTaken()
     {

@@ -1,4 +1,4 @@
-// The SelleDor plugin (shared/JOBS.md P1–P10) through PPPlugController as a game calls it, then the rules its answers rest on.
+// The SelleDor plugin through PPPlugController as a game calls it, then the rules its answers rest on.
 // The SDK answers on the next frame, so each call is followed by Frames(2).
 using System;
 using System.Collections.Generic;
@@ -38,7 +38,7 @@ public class PluginTests : HostTest
         void OnEvent(string msg) { raw.Add(msg); }
     }
 
-    // P1: the settings' properties, built to JSON (unset and empty ones left out), reach the SDK by Initialize and SetProperties.
+    // The settings' properties, built to JSON (unset and empty ones left out), reach the SDK by Initialize and SetProperties.
     [Fact]
     public void InitializeSendsPropertiesToSdk()
     {
@@ -48,7 +48,7 @@ public class PluginTests : HostTest
         Assert.Contains("PPFacade: setProperties {}", Logged(() => PP.SetProperties("{}")));
     }
 
-    // P2: guest sign-ins answer the device's member and cache it; an SNS user signs in as that provider; the old platform has
+    // Guest sign-ins answer the device's member and cache it; an SNS user signs in as that provider; the old platform has
     // no members; Google Play logout answers; LogoutByProviderSNS forgets the cached member.
     [Fact]
     public void SignInCacheAndLogout()
@@ -71,7 +71,7 @@ public class PluginTests : HostTest
         Assert.Equal("", PP.LoginByGamePlayIdGuestCache(null));
     }
 
-    // P3: a paid purchase stays unfinished until FinishPurchase; restore and restore-all then answer it; prices come from the
+    // A paid purchase stays unfinished until FinishPurchase; restore and restore-all then answer it; prices come from the
     // store's catalogue and a product it doesn't know fails.
     [Fact]
     public void FinishedPurchaseIsRestoredAndPriced()
@@ -96,7 +96,7 @@ public class PluginTests : HostTest
         Assert.StartsWith("fail {\"message\":\"unknown products: rock\"", got[4]);
     }
 
-    // P3: retrying unfinished purchases counts them, sends start, an onRetryPurchase each and end, then answers the list.
+    // Retrying unfinished purchases counts them, sends start, an onRetryPurchase each and end, then answers the list.
     [Fact]
     public void RetryUnfinishedPurchaseSendsItsEvents()
     {
@@ -113,7 +113,7 @@ public class PluginTests : HostTest
         Assert.Contains("\"product_id\":\"gem\"", got[5]);
     }
 
-    // P4: a center request is answered with what it sent; the WSA rank list, needing an access token, fails before a sign-in.
+    // A center request is answered with what it sent; the WSA rank list, needing an access token, fails before a sign-in.
     [Fact]
     public void RequestNeedsTokenOnlyWhenAsked()
     {
@@ -128,7 +128,7 @@ public class PluginTests : HostTest
         Assert.Equal(PPWSAExample.PP_REQ_RANK_LIST, Value(got[2])["path"]);
     }
 
-    // P5: customer center (with or without a nation), terms and a web view close with onViewClose; a web view with no
+    // Customer center (with or without a nation), terms and a web view close with onViewClose; a web view with no
     // address fails and sends onViewError.
     [Fact]
     public void ViewsCloseOrReportError()
@@ -145,7 +145,7 @@ public class PluginTests : HostTest
         Assert.Contains("http://example.com", got[4]);
     }
 
-    // P6: the publisher policy is to be shown until it is set agreed; the nation asked comes back, else the device's.
+    // The publisher policy is to be shown until it is set agreed; the nation asked comes back, else the device's.
     [Fact]
     public void PublisherPolicyShownUntilAgreed()
     {
@@ -161,7 +161,7 @@ public class PluginTests : HostTest
         Assert.Equal(Value(got[0])["nation"], Value(got[2])["nation"]);
     }
 
-    // P6: the advertise policy, set or set locally, is what IsAdvertiseTerm / IsAdvertiseNightTerm read (both off at install).
+    // The advertise policy, set or set locally, is what IsAdvertiseTerm / IsAdvertiseNightTerm read (both off at install).
     [Fact]
     public void AdvertisePolicySetThenRead()
     {
@@ -176,7 +176,7 @@ public class PluginTests : HostTest
         Assert.True(PP.IsAdvertiseTerm());
     }
 
-    // P7: push allows switch off; a push goes to the members given; an alarm rings as a notification when its time comes, a
+    // Push allows switch off; a push goes to the members given; an alarm rings as a notification when its time comes, a
     // cancelled one never; the push group set is the one read.
     [Fact]
     public void PushAlarmsAndGroup()
@@ -200,7 +200,7 @@ public class PluginTests : HostTest
         Assert.Equal("note {\"msg\":\"one\"}", got.Single(g => g.StartsWith("note")));
     }
 
-    // P8: HasPermissions answers those not held; GrantPermissions asks for them by their Android names and answers the
+    // HasPermissions answers those not held; GrantPermissions asks for them by their Android names and answers the
     // granted ones; then none is missing.
     [Fact]
     public void PermissionsAskedThenGranted()
@@ -214,7 +214,7 @@ public class PluginTests : HostTest
         Assert.Empty(PP.HasPermissions(asked));
     }
 
-    // P9: an answer to a registered id reaches its callback once, then the id is gone; "main" answers go to the handler the
+    // An answer to a registered id reaches its callback once, then the id is gone; "main" answers go to the handler the
     // last call set (Success, or Fail for a method ending in Fail) or to the event; a message it can't parse is logged and dropped.
     [Fact]
     public void OnEventRouting()
@@ -234,7 +234,7 @@ public class PluginTests : HostTest
         Assert.Equal(2, log.Split("PPListener parse error").Length - 1);
     }
 
-    // P9: parts are put together in order whatever order they arrive in, and delivered once all are in.
+    // Parts are put together in order whatever order they arrive in, and delivered once all are in.
     [Fact]
     public void OnEvent2JoinsPartsInOrder()
     {
@@ -246,7 +246,7 @@ public class PluginTests : HostTest
         Assert.Equal(new[] { "ABC" }, got);
     }
 
-    // P3: the store is unpaid by use: the purchase fails.
+    // The store is unpaid by use: the purchase fails.
     [Fact]
     public void PurchaseUnpaidFails()
     {
@@ -255,7 +255,7 @@ public class PluginTests : HostTest
         Assert.StartsWith("fail ", got.Single());
     }
 
-    // P3: a purchase answer with no purchase handler set goes to OnRetryPurchase.
+    // A purchase answer with no purchase handler set goes to OnRetryPurchase.
     [Fact]
     public void PurchaseAnswerWithoutHandlerGoesToRetry()
     {
@@ -265,7 +265,7 @@ public class PluginTests : HostTest
         Assert.Equal("gem", Value(got.Single())["product_id"]);
     }
 
-    // P10: ArrangeJSON indents a step a level and breaks after commas; PPUtils.Log(message, json) logs it under the message.
+    // ArrangeJSON indents a step a level and breaks after commas; PPUtils.Log(message, json) logs it under the message.
     [Fact]
     public void ArrangeJsonIndents()
     {
@@ -274,7 +274,7 @@ public class PluginTests : HostTest
         Assert.Equal("title\n{\n   \"a\":1\n}\n", Logged(() => PPUtils.Log("title", "{\"a\":1}")).Replace("\r", ""));
     }
 
-    // P10: ScaleTexture samples the source bilinearly over the new size, never above 300 pixels a side.
+    // ScaleTexture samples the source bilinearly over the new size, never above 300 pixels a side.
     [Fact]
     public void ScaleTextureSamplesAndCaps()
     {
@@ -296,7 +296,7 @@ public class PluginTests : HostTest
         Assert.Equal("Gold", new ParamBuilder("token").Score(3).ItemTitle("Gold").Build()["item_title"]);
     }
 
-    // P10: settings are valid only with an app id, key and secret; the base URL follows the target server.
+    // Settings are valid only with an app id, key and secret; the base URL follows the target server.
     [Fact]
     public void SettingsValidityAndBaseUrl()
     {

@@ -1,4 +1,4 @@
-// The SelleDor sample scenes (shared/JOBS.md P11): the real scenes built by the host, driven by their buttons.
+// The SelleDor sample scenes: the real scenes built by the host, driven by their buttons.
 using System.Linq;
 using com.selledor.unity3d;
 using SelleDor.Unity;
