@@ -414,6 +414,7 @@ public class TORREREN_Helper : MonoBehaviour {
         }
 		
         List_MoreGame.Clear();
+        List_ImageMoreGame.Clear();
 		string sendMess = string.Format("app_id={0}&locale={1}&adset_type=MC", SelleDorSettings.BribevelAppId, PP_Locale);
 		NetRequestUrl(string.Format("{0}?{1}", reqUrl, sendMess), null, delegate( bool _result, object _data ) {
 			if (_result == false) {

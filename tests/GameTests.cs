@@ -148,7 +148,7 @@ public class GameTests : GameTest
         Assert.Equal(Mgr.meter_swim.Number, Saved().Meter_Total.Number);
     }
 
-    // A coin touched adds one and its labels follow; the first two fever bubbles only fill the gauge, the third starts
+    // A coin touched adds one, shows its get animation and goes back to the pool, and its labels follow; the first two fever bubbles only fill the gauge, the third starts
     // fever, in which a fish doesn't hit and which streams coins; then it ends.
     [Fact]
     public void CoinAddsOneAndFeverStreamsCoins()
@@ -157,7 +157,10 @@ public class GameTests : GameTest
         StartRun();
         Transform coin = Touch("Coin0", "PoolCoin", "NodeBonus");
         Frames(1);
+        Assert.True(coin.gameObject.activeSelf);
+        for (int i = 0; i < 200 && coin.parent != Obj("PoolCoin").transform; i++) Frames(1);
         Assert.False(coin.gameObject.activeSelf);
+        Assert.Equal(Obj("PoolCoin").transform, coin.parent);
         Assert.Equal(1, Data.UserCoin.Number);
         Assert.Equal("1", Text("lbl_coin"));
         Assert.Equal("99\n<size=20>MORE COIN</size>", Text("lbl_moreCoin"));
@@ -305,7 +308,7 @@ public class GameTests : GameTest
     }
 
     // Pause and resume stop and restart the run; leaving the app saves and schedules the push a day later, coming back
-    // cancels it and pauses the run; the back key takes the pause away; exit saves, schedules and quits.
+    // cancels it and pauses the run; the back key takes the pause away; exit saves, schedules and quits; leaving while loading keeps the save.
     [Fact]
     public void PauseLeaveComeBackAndExit()
     {
@@ -335,6 +338,14 @@ public class GameTests : GameTest
         Assert.Contains("registerAlarm", log);
         Assert.Contains("Application.Quit", log);
         Assert.True(Engine.quitRequested);
+
+        // leaving before the save is read keeps the save and still schedules the push
+        Engine.Reset();
+        Host.Start("game");
+        Assert.Contains("registerAlarm", Do("pause"));
+        Assert.NotNull(Saved().UserCoin);
+        for (int i = 0; i < 50 && !Shown("btn_start"); i++) Frames(10);
+        Assert.True(Shown("btn_start"));
     }
 
     // Options: sound off and on, kept across launches; review page, leaderboard and achievements.

@@ -142,6 +142,10 @@ public class MoreGameTests : HostTest, IDisposable
         Assert.DoesNotContain(Get("game3"), second);
         TORREREN_Helper.Instance.ShowPopup_MoreGame();
         Assert.Equal(340f * 600 / 680, GameObject.Find("img_MoreGame").GetComponent<LayoutElement>().minHeight, 3);
+
+        // asked again, the old images go with the old list
+        TORREREN_Helper.Instance.Init_MoreGame(600f);
+        Assert.False(TORREREN_Helper.Instance.isLoadedMoreGame);
     }
 
     // A failed more-games request is asked again every 5 s until MaxCount_RetryMoreGameRequest (10), then the queue is dropped

@@ -17,7 +17,7 @@ public class Ctr_Coin : MonoBehaviour
         }
     }
 
-    // hidden after get, InGameMgr takes it back to the coin pool
+    // hidden once the get animation has played, InGameMgr takes it back to the coin pool
     public void SetAnimation_Get()
     {
         Animator t_ani = GetComponent<Animator>();
@@ -26,6 +26,11 @@ public class Ctr_Coin : MonoBehaviour
             t_ani.Play("coin_get");
         }
 
+        Invoke("Hide", 0.5f);
+    }
+
+    void Hide()
+    {
         gameObject.SetActive(false);
     }
 }

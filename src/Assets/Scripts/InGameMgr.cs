@@ -63,7 +63,7 @@ public class InGameMgr : MonoBehaviour
     int Cnt_InterAdsTurn = 2;
     [SerializeField] RectTransform RectTrans_TopMenu = null;
 
-    public AppDefine.UserData UserGameData;
+    [System.NonSerialized] public AppDefine.UserData UserGameData;
 
     //------------------------------------------------------------
 
@@ -985,9 +985,12 @@ public class InGameMgr : MonoBehaviour
     {
         if(pause)
         {
-            // save leave time
-            UserGameData.DateTime_Leave = System.DateTime.UtcNow;
-            SaveUserGameData();
+            // save leave time, once the save has been read
+            if (UserGameData != null)
+            {
+                UserGameData.DateTime_Leave = System.DateTime.UtcNow;
+                SaveUserGameData();
+            }
 
             // local push alarm 1day
             TORREREN_Helper.Instance.SetLocalPush(1000 * 60 * 60 * 24, "Toy Fish Run", "Get free coins and get a new toy fish!", 0);
