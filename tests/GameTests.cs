@@ -148,8 +148,8 @@ public class GameTests : GameTest
         Assert.Equal(Mgr.meter_swim.Number, Saved().Meter_Total.Number);
     }
 
-    // A coin touched adds one, shows its get animation and goes back to the pool, and its labels follow; the first two fever bubbles only fill the gauge, the third starts
-    // fever, in which a fish doesn't hit and which streams coins; then it ends.
+    // A coin touched adds one, shows its get animation and goes back to the pool, and its labels follow; the first two
+    // fever bubbles only fill the gauge, the third starts fever, in which a fish doesn't hit and which streams coins; then it ends.
     [Fact]
     public void CoinAddsOneAndFeverStreamsCoins()
     {

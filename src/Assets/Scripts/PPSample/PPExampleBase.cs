@@ -47,7 +47,7 @@ namespace SelleDor.Unity.Example
             InputPanel.gameObject.SetActive(false);
         }
 
-        void OnDestory()
+        void OnDestroy()
 		{
 			PPPlugController.Instance.OnViewClose -= this.OnViewClose;
 			PPPlugController.Instance.OnViewError -= this.OnViewError;
@@ -55,6 +55,7 @@ namespace SelleDor.Unity.Example
             PPPlugController.Instance.OnRetryUnfinishedPurchaseStart -= this.OnRetryUnfinishedPurchaseStart;
             PPPlugController.Instance.OnRetryUnfinishedPurchaseEnd -= this.OnRetryUnfinishedPurchaseEnd;
             PPPlugController.Instance.OnReceiveNotification -= this.OnReceiveNotification;
+            PPPlugController.Instance.OnUnfinishPurchaseCount -= this.OnUnfinishPurchaseCount;
         }
 
 		void OnGUI ()

@@ -67,7 +67,7 @@ namespace SelleDor.Unity.Example {
         };
 
         private string getUrl() {
-            return this.urls[UnityEngine.Random.Range(0, this.urls.Length - 1)];
+            return this.urls[UnityEngine.Random.Range(0, this.urls.Length)];
         }
 
         #endregion
